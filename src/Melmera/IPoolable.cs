@@ -1,0 +1,10 @@
+namespace Melmera {
+	/// <summary>
+	/// Hooks called when an object is taken from or returned to a pool.
+	/// </summary>
+	public interface IPoolable
+	{
+		void OnSpawn();
+		void OnDespawn();
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Screen orientation choice: portrait or landscape.
+/// </summary>
+public enum Orientation
+{
+	Portrait,
+	Landscape
+}
