@@ -312,7 +312,7 @@ public class SceneLoader : Singleton<SceneLoader>
         // Rejected because loading the loader scene as a target would nest a second loader.
         if (  sceneName == LOADERLEVEL )
         {
-            if ( DebugU.logLevel > DebugLevel.Noneness )
+            if ( DebugU.logLevel > DebugU.LogLevel.NONE )
                 Debug.LogError( "Invalid operation, you can't call the Loader to load the Loader scene;" );
 
             return;
@@ -343,7 +343,7 @@ public class SceneLoader : Singleton<SceneLoader>
         }
         else
         {
-            if ( DebugU.logLevel > DebugLevel.Noneness )
+            if ( DebugU.logLevel > DebugU.LogLevel.NONE )
                 Debug.LogError( "Scene index to be loaded is out of range;" );
         }
     }
@@ -355,7 +355,7 @@ public class SceneLoader : Singleton<SceneLoader>
     {
         if ( m_loading )
         {
-            if ( DebugU.logLevel > DebugLevel.Noneness )
+            if ( DebugU.logLevel > DebugU.LogLevel.NONE )
                 Debug.LogWarning( "There is another Loader operation running and another can't be started;" );
 
             return;

@@ -33,7 +33,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
             {
                 m_instance = (T) FindObjectOfType( typeof(T) );
 
-                if ( !hasInstance && DebugU.logLevel > DebugLevel.Noneness )
+                if ( !hasInstance && DebugU.logLevel > DebugU.LogLevel.NONE )
                     Debug.LogWarning( "Singlenton<" + typeof( T ) + "> An instance of " + typeof( T ) + " is needed in the scene, but there is none." );
             }
 
@@ -62,7 +62,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         }
         else if ( m_instance != this )
         {
-            if ( DebugU.logLevel > DebugLevel.Noneness )
+            if ( DebugU.logLevel > DebugU.LogLevel.NONE )
                 Debug.Log( "Singlenton<" + typeof( T ) + "> An instance of " + typeof( T ) + " already exist." );
 
             // Destroys the whole GameObject, not just this component, so other components on a

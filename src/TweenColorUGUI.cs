@@ -60,7 +60,7 @@ public class TweenColorUGUI : AbsTweener
         if ( m_text == null && m_image == null )
         {
             enabled = false;
-            if ( DebugU.logLevel > DebugLevel.Noneness )
+            if ( DebugU.logLevel > DebugU.LogLevel.NONE )
                 Debug.LogWarning( "Tween Color target is missing;" );
         }
     }

@@ -18,7 +18,7 @@ public class WayFollowLerp : AbsWayFollowType
         transform = goRef.GetComponent<Transform>();
         if ( transform == null )
         {
-            if ( DebugU.logLevel > DebugLevel.Noneness )
+            if ( DebugU.logLevel > DebugU.LogLevel.NONE )
                 Debug.LogWarning( "This WayFollow type requires a Transform component." );
             // Clearing the field means a later UpdateFunction call would fail on the null
             // Transform.

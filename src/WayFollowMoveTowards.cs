@@ -10,7 +10,7 @@ public class WayFollowMoveTowards : AbsWayFollowType
 
         if (transform == null)
         {
-            if (Melmera.DebugU.logLevel > Melmera.DebugU.LogLevel.None)
+            if (Melmera.DebugU.logLevel > Melmera.DebugU.LogLevel.NONE)
                 Debug.LogWarning("This WayFollow type requires a Transform component.");
 
             // Dispose clears the reference, so Init must succeed before UpdateFunction runs.

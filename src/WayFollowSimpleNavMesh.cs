@@ -18,7 +18,7 @@ public class WayFollowSimpleNavMesh : AbsWayFollowType
         navAgent = goRef.GetComponent<NavMeshAgent>();
         if ( navAgent == null )
         {
-            if ( DebugU.logLevel > DebugLevel.Noneness )
+            if ( DebugU.logLevel > DebugU.LogLevel.NONE )
                 Debug.LogWarning( "This WayFollow type requires a NavMeshAgent component." );
             // The agent is nulled, so UpdateFunction must not be called after a failed Init.
             Dispose();

@@ -21,7 +21,7 @@ public class WayFollowSimpleRigid : AbsWayFollowType
         rigid = goRef.GetComponent<Rigidbody>();
         if ( transform == null || rigid == null )
         {
-            if ( DebugU.logLevel > DebugLevel.Noneness )
+            if ( DebugU.logLevel > DebugU.LogLevel.NONE )
                 Debug.LogWarning( "This WayFollow type requires a Transform and a Rigidbody components." );
             Dispose();
         }

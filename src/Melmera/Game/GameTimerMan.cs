@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Melmera;
 using System.Collections.Generic;
-using AssemblyCSharp;
 
 namespace Melmera.Game {
 

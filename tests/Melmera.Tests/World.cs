@@ -1,0 +1,37 @@
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Melmera.Tests
+{
+    /// <summary>Resets the stand-in's world before each test.</summary>
+    public abstract class World
+    {
+        protected World() { Player.Reset(); }
+
+        protected static void Run(int frames, float dt = 0.02f)
+        {
+            for (int i = 0; i < frames; i++) Player.Frame(dt);
+        }
+
+        /// <summary>Adds a component with its serialized fields set before Awake, as scene data would.</summary>
+        protected static T Add<T>(GameObject go, params object[] fields) where T : Component
+        {
+            bool active = go.activeSelf;
+            go.SetActive(false);
+            T c = go.AddComponent<T>();
+            for (int i = 0; i < fields.Length; i += 2) Player.Set(c, (string)fields[i], fields[i + 1]);
+            go.SetActive(active);
+            return c;
+        }
+
+        protected static Transform Point(float x, float y, float z)
+        {
+            var t = new GameObject("point").transform;
+            t.position = new Vector3(x, y, z);
+            return t;
+        }
+    }
+}
