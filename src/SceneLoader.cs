@@ -186,8 +186,8 @@ public class SceneLoader : Singleton<SceneLoader>
     /// </summary>
     void OnLoadFinish ()
     {
-        // Change the active scene
-        SceneManager.SetActiveScene( SceneManager.GetSceneByName( m_targetSceneName ) );
+        // Change the active scene: the target by name, or by build index when no name was stored
+        SceneManager.SetActiveScene( string.IsNullOrEmpty( m_targetSceneName ) ? SceneManager.GetSceneByBuildIndex( m_targetSceneIndex ) : SceneManager.GetSceneByName( m_targetSceneName ) );
 
         // Progress notifications stop here, even though the backward transition may still be
         // playing.
@@ -435,6 +435,8 @@ public class SceneLoader : Singleton<SceneLoader>
         if ( string.IsNullOrEmpty( sceneName ) )
         {
             m_targetSceneIndex = sceneIndex;
+            // Cleared, since Start takes a stored name before the index.
+            m_targetSceneName = null;
         }
         else
         {
