@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using UnityEngine;
 using Xunit;
 
@@ -6,6 +8,9 @@ using Xunit;
 
 namespace Melmera.Tests
 {
+    /// <summary>A script to run coroutines on.</summary>
+    public class Host : MonoBehaviour { }
+
     /// <summary>Resets the stand-in's world before each test.</summary>
     public abstract class World
     {
@@ -25,6 +30,18 @@ namespace Melmera.Tests
             for (int i = 0; i < fields.Length; i += 2) Player.Set(c, (string)fields[i], fields[i + 1]);
             go.SetActive(active);
             return c;
+        }
+
+        /// <summary>Runs frames until done, for up to ten seconds of real time.</summary>
+        protected static void RunUntil(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed.TotalSeconds < 10)
+            {
+                Player.Frame(0.02f);
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(done());
         }
 
         protected static Transform Point(float x, float y, float z)
