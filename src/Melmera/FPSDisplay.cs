@@ -9,6 +9,31 @@ namespace Melmera {
 
         #endregion // Fields
 
+        #region Methods
+
+        /// <summary>
+        /// The display lives on its own GameObject, kept across scene loads and hidden at first.
+        /// </summary>
+        protected override void OnInstantiated() {
+            m_current = new GameObject("FPSDisplay").AddComponent<FPSDisplayObject>();
+            Object.DontDestroyOnLoad(m_current.gameObject);
+            m_current.Show(false);
+        }
+
+        public static void Show(bool value) {
+            instance.m_current.Show(value);
+        }
+
+        public static void Show(bool value, float interval) {
+            instance.m_current.Show(value, interval);
+        }
+
+        public static void UpdateDisplay() {
+            instance.m_current.UpdateDisplay();
+        }
+
+        #endregion // Methods
+
         private sealed class FPSDisplayObject : MonoBehaviour {
 
             #region Fields

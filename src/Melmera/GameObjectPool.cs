@@ -10,6 +10,43 @@ namespace Melmera {
         private Transform m_poolsContainer;
         #endregion // Atributtes
 
+        #region Methods
+
+        /// <summary>
+        /// The pools live under one container that is kept across scene loads.
+        /// </summary>
+        protected override void OnInstantiated() {
+            m_pools = new Dictionary<AbsPoolableGO, SimpleObjectPool>();
+            m_poolsContainer = new GameObject("GameObjectPool").transform;
+            Object.DontDestroyOnLoad(m_poolsContainer.gameObject);
+        }
+
+        /// <summary>
+        /// Takes an instance of the prefab from its pool, which is made on the first call.
+        /// </summary>
+        public static AbsPoolableGO Spawn(AbsPoolableGO prefab, Vector3 position, Quaternion rotation) {
+            SimpleObjectPool pool;
+            if(!instance.m_pools.TryGetValue(prefab, out pool)) {
+                var go = new GameObject(prefab.name);
+                go.transform.parent = instance.m_poolsContainer;
+                pool = go.AddComponent<SimpleObjectPool>().Init(prefab);
+                instance.m_pools.Add(prefab, pool);
+            }
+            return pool.NextObject(position, rotation);
+        }
+
+        /// <summary>
+        /// Despawns every live instance of the prefab.
+        /// </summary>
+        public static void DestroyAll(AbsPoolableGO prefab) {
+            SimpleObjectPool pool;
+            if(instance.m_pools.TryGetValue(prefab, out pool)) {
+                pool.DestroyAll();
+            }
+        }
+
+        #endregion // Methods
+
         /// <summary>
         /// Pool for a single prefab. Instances are parented under this object and are never removed
         /// from the list.
