@@ -4,13 +4,11 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        float? m_aspect;
-
         public bool orthographic;
         public float orthographicSize = 5f;
 
-        /// <summary>From the Screen unless set.</summary>
-        public float aspect { get { return m_aspect ?? (float)Screen.width / Screen.height; } set { m_aspect = value; } }
+        /// <summary>From the Screen.</summary>
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         /// <summary>The first enabled camera.</summary>
         public static Camera main

@@ -28,7 +28,6 @@ namespace UnityEngine
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-        public static Vector3 up { get { return new Vector3(0, 1, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 
         public float magnitude { get { return n.Length(); } }
@@ -115,8 +114,6 @@ namespace UnityEngine
         {
             return new Matrix4x4 { n = N.Matrix4x4.CreateScale(s.n) * N.Matrix4x4.CreateFromQuaternion(q.n) * N.Matrix4x4.CreateTranslation(pos.n) };
         }
-
-        public Vector3 MultiplyPoint(Vector3 p) { return new Vector3(N.Vector3.Transform(p.n, n)); }
     }
 
     public struct Color

@@ -61,12 +61,10 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { m_values[key] = value; }
         public static void SetString(string key, string value) { m_values[key] = value; }
         public static bool HasKey(string key) { return m_values.ContainsKey(key); }
-        public static void DeleteAll() { m_values.Clear(); }
     }
 
-    public class YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate { }
+    public sealed class WaitForEndOfFrame { }
 
     /// <summary>Yielded, it holds its coroutine while keepWaiting is true.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
@@ -192,7 +190,7 @@ namespace UnityEngine
         public static void DrawSphere(Vector3 center, float radius) { Player.drawn.Add(new DrawCall { kind = "Sphere", points = new[] { center }, color = color, matrix = matrix }); }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleRight }
 
     public class GUIStyleState
     {

@@ -38,14 +38,11 @@ namespace UnityEngine.SceneManagement
         }
 
         /// <summary>Loads one scene alone, at once: every object not kept by DontDestroyOnLoad goes.</summary>
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, -1); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(null, sceneBuildIndex); }
-
-        static void LoadScene(string name, int index)
+        public static void LoadScene(string sceneName)
         {
             foreach (var scene in Player.m_loaded.ToArray()) Player.Unload(scene);
             Player.Flush();
-            Player.m_active = Player.Build(name, index);
+            Player.m_active = Player.Build(sceneName, -1);
         }
 
         /// <summary>Progress rises over a few frames, then the scene is built.</summary>

@@ -58,8 +58,14 @@ namespace Melmera.Tests
             var camera = Ortho();
             var limit = new GameObject("limit").AddComponent<BoxCollider2D>();
             limit.size = new Vector2(40, 20);
-            Add<Melmera.SmoothFollow2D>(new GameObject("limited"), "m_target", target, "m_smooth", false, "m_camera", camera, "m_cameraLimit", limit);
+            var limited = Add<Melmera.SmoothFollow2D>(new GameObject("limited"), "m_target", target, "m_smooth", false, "m_camera", camera);
+            limited.SetCameraLimit(limit);
             target.position = new Vector3(100, -100, 0);
+            Run(1);
+            Near(new Vector3(20 - 5 * 16f / 9, -10 + 5, 0), camera.transform.position);
+
+            limited.isFollowing = false;
+            target.position = Vector3.zero;
             Run(1);
             Near(new Vector3(20 - 5 * 16f / 9, -10 + 5, 0), camera.transform.position);
         }
