@@ -28,11 +28,7 @@ namespace Melmera.Tests
             SceneManager.LoadScene("A");
         }
 
-        static void RunUntilLoaded()
-        {
-            for (int i = 0; i < 2000 && SceneLoader.loading; i++) Player.Frame(0.02f);
-            Assert.False(SceneLoader.loading);
-        }
+        static void RunUntilLoaded() { RunUntil(() => !SceneLoader.loading); }
 
         [Fact]
         public void LoadByNameFadesOutUnloadsTheOldSceneAndActivatesTheTarget()

@@ -72,13 +72,13 @@ namespace Melmera.Tests
                 ServerTimeResponse? got = null;
 
                 TimeU.GetServerTime(host, r => got = r, "http://silent.test/", "http://time.test/");
-                RunUntil(() => got.HasValue);
+                RunUntil(() => got.HasValue, sleepMilliseconds: 5);
                 Assert.True(got.Value.success);
                 Assert.Equal(Served, got.Value.date.ToUniversalTime());
 
                 got = null;
                 TimeU.GetServerTime(host, r => got = r, "http://silent.test/");
-                RunUntil(() => got.HasValue);
+                RunUntil(() => got.HasValue, sleepMilliseconds: 5);
                 Assert.False(got.Value.success);
             }
         }
@@ -92,7 +92,7 @@ namespace Melmera.Tests
                 DateTimeServerU.SyncTime(host);
                 Assert.True(DateTimeServerU.syncing);
                 DateTimeServerU.SyncTime(host);
-                RunUntil(() => DateTimeServerU.synced);
+                RunUntil(() => DateTimeServerU.synced, sleepMilliseconds: 5);
                 Assert.False(DateTimeServerU.syncing);
 
                 Run(50);

@@ -27,8 +27,7 @@ namespace Melmera.Tests
 
         static void Reach(YWayPointFollow follower, Vector3 point)
         {
-            for (int i = 0; i < 1000 && Vector3.Distance(follower.transform.position, point) > 0.25f; i++) Player.Frame(0.02f);
-            Assert.True(Vector3.Distance(follower.transform.position, point) <= 0.25f);
+            RunUntil(() => Vector3.Distance(follower.transform.position, point) <= 0.25f, 1000);
         }
 
         [Theory]

@@ -32,14 +32,17 @@ namespace Melmera.Tests
             return c;
         }
 
-        /// <summary>Runs frames until done, for up to ten seconds of real time.</summary>
-        protected static void RunUntil(Func<bool> done)
+        /// <summary>
+        /// Runs frames of 0.02 s until done, for up to the given number of frames and ten seconds of
+        /// real time, sleeping between frames when work goes on outside the frame loop.
+        /// </summary>
+        protected static void RunUntil(Func<bool> done, int frames = 2000, int sleepMilliseconds = 0)
         {
             var clock = Stopwatch.StartNew();
-            while (!done() && clock.Elapsed.TotalSeconds < 10)
+            for (int i = 0; i < frames && !done() && clock.Elapsed.TotalSeconds < 10; i++)
             {
                 Player.Frame(0.02f);
-                System.Threading.Thread.Sleep(5);
+                System.Threading.Thread.Sleep(sleepMilliseconds);
             }
             Assert.True(done());
         }
