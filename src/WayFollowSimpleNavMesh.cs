@@ -20,13 +20,16 @@ public class WayFollowSimpleNavMesh : AbsWayFollowType
         {
             if ( DebugU.logLevel > DebugU.LogLevel.NONE )
                 Debug.LogWarning( "This WayFollow type requires a NavMeshAgent component." );
-            // The agent is nulled, so UpdateFunction must not be called after a failed Init.
+            // The agent is nulled, so UpdateFunction does nothing after a failed Init.
             Dispose();
         }
     }
 
     public override void UpdateFunction( Vector3 target, float speed )
     {
+        if ( navAgent == null )
+            return;
+
         // Speed is reapplied and a new destination is requested on every call, so changes take
         // effect at once.
         navAgent.speed = speed;

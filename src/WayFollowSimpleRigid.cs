@@ -29,6 +29,10 @@ public class WayFollowSimpleRigid : AbsWayFollowType
 
     public override void UpdateFunction( Vector3 target, float speed )
     {
+        // Does nothing after a failed Init.
+        if ( rigid == null )
+            return;
+
         var lookPos = target - transform.position;
         // Slerps a share of Time.deltaTime × 5 toward facing the target each call; at 60 fps that
         // is about 8% of the remaining turn.

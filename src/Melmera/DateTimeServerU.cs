@@ -11,7 +11,7 @@ namespace Melmera
 	{
 		#region extern fields
 		private static System.DateTime m_lastSyncedTime = DateTime.Now;
-		private static float m_lastSyncedFloat = 0;
+		private static float m_lastSyncedFloat = UnityEngine.Time.realtimeSinceStartup;
 		private static bool m_synced = false;
 		private static DateTime m_syncedTime;
 		private static bool m_syncing = false;
@@ -35,7 +35,7 @@ namespace Melmera
 		/// <value>The UTC within seconds.</value>
 		public static DateTime UtcNow {
 			// Base stamp plus seconds since the last sync. Before any sync, the base is the local
-			// time taken at class init, and the offset runs from startup.
+			// time taken at class init, and the offset runs from class init too.
 			get { 
 				DateTime dt = syncedTimeStamp;
 				dt = dt.AddSeconds (realAppTime);

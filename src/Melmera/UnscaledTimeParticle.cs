@@ -7,6 +7,7 @@ namespace Melmera {
 	public class UnscaledTimeParticle : MonoBehaviour
 	{
 		private ParticleSystem particleSystem;
+		private bool pausedBySimulate;
 		
 		private void Awake ()
 		{
@@ -21,6 +22,11 @@ namespace Melmera {
 		{
 			if(Time.timeScale < 0.01f) {
 				particleSystem.Simulate(Time.unscaledDeltaTime, true, false);
+				pausedBySimulate = true;
+			} else if(pausedBySimulate) {
+				// Simulate leaves the system paused, so it plays on once time runs again.
+				pausedBySimulate = false;
+				particleSystem.Play();
 			}
 		}
 	}

@@ -77,8 +77,12 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float time;
+        public bool isPaused { get; private set; }
 
-        public void Simulate(float t, bool withChildren, bool restart) { time = restart ? t : time + t; }
+        /// <summary>Advances the time, then leaves the system paused, as the engine does.</summary>
+        public void Simulate(float t, bool withChildren, bool restart) { time = restart ? t : time + t; isPaused = true; }
+
+        public void Play() { isPaused = false; }
     }
 
     public class CanvasGroup : Behaviour

@@ -22,6 +22,15 @@ namespace Melmera.Tests
             Run(2);
             Assert.Equal(4, timer.value);
             Assert.True(timer.remainingSpan < TimeSpan.FromSeconds(300) && timer.remainingSpan > TimeSpan.FromSeconds(240));
+
+            // An unreadable stamp refills to full, even where the count of units overflows.
+            PlayerPrefs.SetInt("lost_value", 2);
+            PlayerPrefs.SetString("lost_lostValueStamp", "not a date");
+            var lost = new GameObject("lost").AddComponent<GameTimer>();
+            lost.intervalMultiplier = 2;
+            lost.Init("lost", TimeSpan.FromSeconds(1), 5, true);
+            Run(2);
+            Assert.Equal(5, lost.value);
         }
 
         [Fact]
@@ -53,6 +62,14 @@ namespace Melmera.Tests
             loose.Add(-3);
             loose.Add(4);
             Assert.Equal(6, loose.value);
+
+            // Dropping from above the cap starts the refill clock anew.
+            PlayerPrefs.SetInt("over_value", 6);
+            PlayerPrefs.SetString("over_lostValueStamp", DateTime.UtcNow.AddSeconds(-650).ToString());
+            var over = Timer("over", forceMax: false);
+            over.Add(-3);
+            Run(1, 0.6f);
+            Assert.Equal(3, over.value);
 
             var unsaved = Timer("unsaved", save: DataSaveLocation.NONE);
             unsaved.Add(-1);

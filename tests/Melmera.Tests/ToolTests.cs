@@ -107,9 +107,11 @@ namespace Melmera.Tests
             Time.timeScale = 0f;
             Run(3);
             Assert.Equal(0.06f, particles.time, 4);
+            Assert.True(particles.isPaused);
             Time.timeScale = 1f;
             Run(3);
             Assert.Equal(0.06f, particles.time, 4);
+            Assert.False(particles.isPaused);
         }
 
         [Fact]

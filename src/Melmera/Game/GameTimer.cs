@@ -168,12 +168,12 @@ namespace Melmera.Game
 				//check time length   if:long   then: add to value
 				if (m_value < m_maxValue) {
 					TimeSpan passedSpan = DateTime.UtcNow - m_lostValueTimeStamp;
-					int passedSeconds = (int)passedSpan.TotalSeconds;
+					int passedSeconds = (int)Math.Min (passedSpan.TotalSeconds, int.MaxValue);
 
 					try{
 						// With a 300 s interval, 1000 s elapsed and multiplier 2: 3 intervals × 2
 						// = 6 units.
-						m_passedInterval = (passedSeconds / m_intervalSeconds) * m_intervalMultiplier;
+						m_passedInterval = checked((passedSeconds / m_intervalSeconds) * m_intervalMultiplier);
 					}catch(OverflowException){
 						m_value = m_maxValue;
 					}
@@ -228,9 +228,9 @@ namespace Melmera.Game
 			if (value == 0 || !m_initialized)
 				return;
 
-			// The loss stamp moves only when dropping from full. A further loss while below full
-			// keeps the refill clock running from the first loss.
-			if(value < 0f && m_value == m_maxValue )
+			// The loss stamp moves only when dropping from full or above. A further loss while below
+			// full keeps the refill clock running from the first loss.
+			if(value < 0f && m_value >= m_maxValue )
 				m_lostValueTimeStamp = DateTime.UtcNow;
 
 			m_value += value;
