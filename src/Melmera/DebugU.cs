@@ -15,20 +15,20 @@ namespace Melmera
 		}
 
 		#region extern field
-		static LogLevel ao = LogLevel.NONE;
+		static LogLevel m_logLevel = LogLevel.NONE;
 		#endregion
 
 		#region properties
 		public static bool enabled{
 			get { 
 				// The editor always counts as enabled. On a device, only a level above NONE does.
-				return (Application.isEditor || logLevel > 0);
+				return (Application.isEditor || logLevel > LogLevel.NONE);
 			}
 		}
 
 		public static LogLevel logLevel {
 			get { 
-				return ao;
+				return m_logLevel;
 			}
 		}
 		#endregion

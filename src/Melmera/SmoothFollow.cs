@@ -40,7 +40,7 @@ namespace Melmera {
         {
             // With no target the component turns itself off. Setting target re-enables it.
             if(!m_target) {
-                if(DebugU.logLevel > 0) {
+                if(DebugU.logLevel > DebugU.LogLevel.NONE) {
                     Debug.LogWarning("There is no target to SmoothFollow");
                 }
                 enabled = false;

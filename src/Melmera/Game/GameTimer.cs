@@ -132,7 +132,7 @@ namespace Melmera.Game
 		public GameTimer Init(string id, TimeSpan interval, int maxValue, bool forceMax, float updateInterval, DataSaveLocation saveLocation)
 		{
 			if (m_initialized) {
-				if (DebugU.logLevel > 0)
+				if (DebugU.logLevel > DebugU.LogLevel.NONE)
 					Debug.LogWarning ("GameTimer is already initialized");
 				return this;
 			}
@@ -151,7 +151,7 @@ namespace Melmera.Game
 
 			StartCoroutine (UpdateEnumerator());
 			m_initialized = true;
-			if (DebugU.logLevel > 0)
+			if (DebugU.logLevel > DebugU.LogLevel.NONE)
 				Debug.Log ("GameTimer(" + m_id + ") Initialized;");
 			return this;
 		}
@@ -188,7 +188,7 @@ namespace Melmera.Game
 						m_remainingSpan = new TimeSpan ();
 					}
 
-					if (DebugU.logLevel > 0)
+					if (DebugU.logLevel > DebugU.LogLevel.NONE)
 						Debug.Log (m_id + ": it's been " +
 							passedSpan + 
 							" since value dropped from full (now " + 
@@ -205,7 +205,7 @@ namespace Melmera.Game
 		private void OnValueChange(int value)
 		{
 			SaveData ();
-			if (DebugU.logLevel > 0)
+			if (DebugU.logLevel > DebugU.LogLevel.NONE)
 				Debug.Log (m_id + ";Value changed: " + (m_value - value) + " + " + value + " = " + m_value + " passed:" + m_passedInterval + " value:" + this.value);
 		}
 
@@ -230,7 +230,7 @@ namespace Melmera.Game
 
 			// The loss stamp moves only when dropping from full or above. A further loss while below
 			// full keeps the refill clock running from the first loss.
-			if(value < 0f && m_value >= m_maxValue )
+			if(value < 0 && m_value >= m_maxValue )
 				m_lostValueTimeStamp = DateTime.UtcNow;
 
 			m_value += value;

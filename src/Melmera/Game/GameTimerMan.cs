@@ -65,7 +65,7 @@ namespace Melmera.Game {
             if(m_timers.ContainsKey(id)) {
                 m_timers[id].enabled = false;
             } else {
-                if(DebugU.logLevel > 0) {
+                if(DebugU.logLevel > DebugU.LogLevel.NONE) {
                     Debug.LogError("GameTimer(" + id + ") don't exist");
                 }
             }
@@ -78,7 +78,7 @@ namespace Melmera.Game {
         /// </summary>
         public void CreateTimer(string id, TimeSpan interval, int maxValue, bool forceMax) {
             if(m_timers.ContainsKey(id)) {
-                if(DebugU.logLevel > 0) {
+                if(DebugU.logLevel > DebugU.LogLevel.NONE) {
                     Debug.LogError("GameTimer with id(" + id + ") already exists");
                 }
                 return;
