@@ -65,27 +65,13 @@ public class CameraDrawBorder2D : MonoBehaviour
     }
     private void Resize()
     {
-        Vector3 topLeft;
-        Vector3 bottomLeft;
-        Vector3 topRight;
-        Vector3 bottomRight;
-
-        float height;
-        float width;
-
         // Height is twice orthographicSize; width follows aspect. Size 5 at aspect 16/9 gives 10
         // by about 17.78, so corners sit at ±8.89, ±5.
-        height = 2f * m_targetCamera.orthographicSize;
-        width = height * m_targetCamera.aspect;
+        float height = 2f * m_targetCamera.orthographicSize;
+        float width = height * m_targetCamera.aspect;
         topLeft = new Vector3(width / 2, height / 2, 0);
         bottomLeft = new Vector3(width / 2, -(height / 2), 0);
         topRight = new Vector3(-(width / 2), height / 2, 0);
         bottomRight = new Vector3(-(width / 2), -(height / 2), 0);
-
-        this.topLeft = topLeft;
-        this.bottomLeft = bottomLeft;
-        this.topRight = topRight;
-        this.bottomRight = bottomRight;
-
     }
 }

@@ -72,7 +72,7 @@ namespace Melmera {
                 if(hasBounds) {
                     // Half-width from half-height times the screen aspect. Example: size 5 at 16:9
                     // gives 8.89.
-                    float camHorSize = m_camera.orthographicSize * ((float)Screen.width / (float)Screen.height);
+                    float camHorSize = m_camera.orthographicSize * ((float)Screen.width / Screen.height);
                     // When the bounds are narrower than the view, min exceeds max and Mathf.Clamp
                     // gives min.
                     x = Mathf.Clamp(x, m_bounds.min.x + camHorSize, m_bounds.max.x - camHorSize);
