@@ -71,8 +71,8 @@ namespace Melmera
 
 			m_syncing = true;
 			string[] defaultAddresses = new string[] {
-				"https://www.google.com",
-				"http://www.baidu.com"
+				TimeU.googleURL,
+				TimeU.baiduURL
 			};
 
 			TimeU.GetServerTime (monoObject, delegate(ServerTimeResponse r) {
